@@ -297,7 +297,7 @@ namespace SyteVia.API.Common.Communication
       RetryEventArgs rargs = null;
 
       int retryCount = GetRetryCount(retryFunction.GetType());
-      if (maxRetryCount != 0 && retryCount > maxRetryCount)
+      if (maxRetryCount != 0 && retryCount >= maxRetryCount)
       {
         return null;
       }

@@ -202,6 +202,16 @@ namespace SyteVia.API.Common
     /// </returns>
     public static Dictionary<OperatingSystems, OperatingSystemInfo> GetOperatingSystems(bool supportedOnly)
     {
+      if (supportedOnly)
+      {
+        Dictionary<OperatingSystems, OperatingSystemInfo> supported = new Dictionary<OperatingSystems, OperatingSystemInfo>();
+        foreach (KeyValuePair<OperatingSystems, OperatingSystemInfo> keyValuePair in GetOperatingSystems(false))
+        {
+          if (keyValuePair.Value.IsSupported)
+            supported.Add(keyValuePair.Key, keyValuePair.Value);
+        }
+        return supported;
+      }
       lock (SyncRoot)
       {
         if (_operatingSystems == null)
@@ -965,6 +975,27 @@ namespace SyteVia.API.Common
       _productType = productType;
       _is64Bit = is64Bit;
       _isSupported = isSupported;
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="OperatingSystemInfo"/> class; the form used on the <see cref="OperatingSystems"/> members,
+    /// where an attribute argument cannot be <c>null</c>.
+    /// </summary>
+    /// <param name="bitFlag">A 64-bit bit flag representing the current operating system.</param>
+    /// <param name="abbreviation">Operating system abbreviation.</param>
+    /// <param name="friendlyName">Display value for the operating system.</param>
+    /// <param name="shortName">Short display value for the operating system.</param>
+    /// <param name="platform"><see cref="PlatformID"/> enumeration member representing the operating system platform.</param>
+    /// <param name="majorVersion">Major version for the operating system.</param>
+    /// <param name="minorVersion">Minor version for the operating system.</param>
+    /// <param name="hasMinorVersion">If <c>false</c>, the operating system has no minor version and <paramref name="minorVersion"/> is ignored.</param>
+    /// <param name="productType"><see cref="WindowsProductTypes"/> enumeration member representing the operating system's product type.</param>
+    /// <param name="hasProductType">If <c>false</c>, the operating system has no product type and <paramref name="productType"/> is ignored.</param>
+    /// <param name="is64Bit">If <c>true</c> the operating system is 64-bit.</param>
+    /// <param name="isSupported">If <c>true</c>, the operating systems is supported.</param>
+    public OperatingSystemInfo(long bitFlag, string abbreviation, string friendlyName, string shortName, PlatformID platform, int majorVersion, int minorVersion, bool hasMinorVersion, WindowsProductTypes productType, bool hasProductType, bool is64Bit, bool isSupported)
+      : this(bitFlag, abbreviation, friendlyName, shortName, platform, majorVersion, hasMinorVersion ? minorVersion : (int?)null, hasProductType ? productType : (WindowsProductTypes?)null, is64Bit, isSupported)
+    {
     }
 
     /// <summary>

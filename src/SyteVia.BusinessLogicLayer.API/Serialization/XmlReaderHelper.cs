@@ -110,8 +110,7 @@ namespace SyteVia.API.Common.Serialization
             if (ReadNullRedirect())
                 return null;
             o = null;
-            ReadStartElement(name);
-            if (XmlReader.NodeType == XmlNodeType.Element)
+            if (ReadStartElementAndMoveToContent(name))
             {
                 XmlReader.MoveToContent();
                 o = XmlReader.ReadContentAsObject();

@@ -14,7 +14,7 @@ namespace SyteVia.API.Common.Serialization
 	///SerializableDictionaryBase provides the needed interface for IXmlSerializable and adds serialization helper functions.
 	///</summary>
 	[XmlInclude(typeof(CloneableDictionaryBase<,>))]
-	public abstract class SerializableDictionaryBase<T, U> : Dictionary<T, U> where U : class
+	public abstract class SerializableDictionaryBase<T, U> : Dictionary<T, U>, IXmlSerializable where U : class
 	{
 		#region public static serialization/deserialization functions
 		#region ToXML functions
@@ -251,14 +251,14 @@ namespace SyteVia.API.Common.Serialization
 		public virtual void ToXML(XmlWriter writer)
 		{
 			{
-				SerializationBase.ToXML(this, writer);
+				SerializationUtility.ToXML(this, writer);
 			}
 		}
 		public virtual void ToXML(XmlWriter writer, XmlRootAttribute rootAttribute)
 		{
 			
 			{
-				SerializationBase.ToXML(this, writer, rootAttribute);
+				SerializationUtility.ToXML(this, writer, rootAttribute);
 			}
 		}
 		public virtual void ToXML(TextWriter writer)
