@@ -93,13 +93,15 @@ namespace SyteVia.API.Common.Tests
         {
             object owner = new object();
             List<object> callbackStates = new List<object>();
-            SumResult sum = new SumResult(result => callbackStates.Add(result.AsyncState), "my state", owner);
+            ManualResetEventSlim callbackRan = new ManualResetEventSlim();
+            SumResult sum = new SumResult(result => { callbackStates.Add(result.AsyncState); callbackRan.Set(); }, "my state", owner);
 
             ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(50); sum.Finish(42, null); });
 
             Assert.Equal(42, AsyncResult<int>.End(sum, owner, "Sum"));
             Assert.True(sum.IsCompleted);
             Assert.False(sum.CompletedSynchronously);
+            Assert.True(callbackRan.Wait(TimeSpan.FromSeconds(30)));
             Assert.Equal(new object[] { "my state" }, callbackStates);
         }
 
