@@ -11,7 +11,7 @@ namespace SyteVia.API.Common
         public static readonly Guid DefaultGuid = System.Guid.Empty;
         public static readonly DateTime DefaultDateTime = System.DateTime.MinValue;
 
-        private static readonly DateTime sqlDateMaxValue = new DateTime(9999, 1, 1);
+        private static readonly DateTime sqlDateMaxValue = new DateTime(9999, 12, 31, 23, 59, 59, 997);
         private static readonly DateTime sqlDateMinValue = new DateTime(1753, 1, 1);
         public static readonly DateTime DefaultSqlDateTime = SqlDateMinValue;
 

@@ -612,7 +612,7 @@ namespace SyteVia.API.Common
             // Try convert the value to float.
             try
             {
-                return (float)Convert.ToDecimal(value);
+                return Convert.ToSingle(value);
             }
             catch (Exception)
             {

@@ -26,7 +26,7 @@ namespace SyteVia.API.Common
             {
                 result.Append(string.Format("{0} ", split[i]));
 
-                if (i != (split.Length - 1) && string.Compare(split[i], split[i + 1], true) == 0)
+                while (i != (split.Length - 1) && string.Compare(split[i], split[i + 1], true) == 0)
                     i++;
 
                 i++;
@@ -48,6 +48,11 @@ namespace SyteVia.API.Common
             for (i = 0; i < value.Length; i++)
             {
                 character = value[i];
+                if (char.IsSurrogatePair(value, i))
+                {
+                    builder.Append(value, i++, 2);
+                    continue;
+                }
                 if (character != '\t' && character != '\n' && character != '\r')
                 {
                     if (character < 32) continue;

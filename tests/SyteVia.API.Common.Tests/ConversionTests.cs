@@ -49,7 +49,7 @@ namespace SyteVia.API.Common.Tests
             Assert.Equal(DBNull.Value, DbSafeValue.NullableGuid(Guid.Empty));
             Assert.Equal(DBNull.Value, DbSafeValue.NullableDateTime(DateTime.MinValue));
             Assert.Equal(new DateTime(1753, 1, 1), DbSafeValue.SqlDateTime(new DateTime(1500, 6, 1)));
-            Assert.Equal(new DateTime(9999, 1, 1), DbSafeValue.SqlDateTime(new DateTime(9999, 6, 1)));
+            Assert.Equal(new DateTime(9999, 12, 31, 23, 59, 59, 997), DbSafeValue.SqlDateTime(new DateTime(9999, 12, 31, 23, 59, 59, 999)));
             Assert.Equal(new DateTime(2010, 5, 6), DbSafeValue.SqlDateTime(new DateTime(2010, 5, 6)));
             Assert.Equal(new DateTime(1753, 1, 1), DbSafeValue.SqlDateTime(null, DateTime.MinValue));
         }

@@ -79,7 +79,12 @@ namespace SyteVia.API.Common.Tests
 
     public class Bag : CloneableListBase<object> { }
 
-    public class Shelf : CloneableDictionaryBase<string, object> { }
+    public class Shelf : CloneableDictionaryBase<string, object>
+    {
+        public Shelf() { }
+
+        public Shelf(IEqualityComparer<string> comparer) : base(comparer) { }
+    }
 
     /// <summary>
     /// A dictionary that writes and reads its items as &lt;Item key="..."&gt;&lt;Name&gt;...&lt;/Name&gt;&lt;/Item&gt;.

@@ -22,6 +22,7 @@ namespace SyteVia.API.Common.Tests
         {
             Assert.Equal(OperatingSystems.WinXP | OperatingSystems.Vista_x64 | OperatingSystems.Win7,
                 OperatingSystemInfo.GetOperatingSystemValues("XP, Vista64,Windows 7"));
+            Assert.Equal(OperatingSystems.Win7, OperatingSystemInfo.GetOperatingSystemValues("Windows 7,WIN7"));
             Assert.Equal(OperatingSystems.WinXP,
                 OperatingSystemInfo.GetOperatingSystemValues((long)(OperatingSystems.Win95 | OperatingSystems.WinXP)));
             Assert.Null(OperatingSystemInfo.GetOperatingSystemValues((long?)null));

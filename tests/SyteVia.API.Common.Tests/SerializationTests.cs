@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -35,6 +36,7 @@ namespace SyteVia.API.Common.Tests
             string rooted = SerializationUtility.ToXML(part, root);
             Assert.Contains("<Piece", rooted);
             Assert.Equal("bolt", SerializationUtility.FromXML<Part>(rooted, root).Name);
+            Assert.Contains("xmlns=\"urn:b\"", SerializationUtility.ToXML(part, new XmlRootAttribute("Piece") { Namespace = "urn:b" }));
 
             Assert.Null(SerializationUtility.FromXML<Part>(""));
         }
@@ -70,13 +72,19 @@ namespace SyteVia.API.Common.Tests
             XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { OmitXmlDeclaration = true });
             XmlWriterHelper helper = new XmlWriterHelper(writer);
             Guid guid = new Guid("6f9619ff-8b86-d011-b42d-00c04fc964ff");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 
             helper.WriteStartElement("R");
             helper.WriteAttributeString("xmlns", "xsi", null, XmlSchema.InstanceNamespace);
+            helper.WriteAttributeString("a", null);
             helper.WriteElement("N", null);
             helper.WriteElement("V", 12);
             helper.WriteElementNullable<int>("I", 5);
             helper.WriteElementNullable<int>("J", null);
+            helper.WriteElementNullable<double>("D", 1.5);
+            helper.WriteElementNullable<DateTime>("T", new DateTime(2010, 9, 1, 10, 20, 30));
+            helper.WriteElementNullable<bool>("B", true);
             helper.WriteElementNullableGuid("G", guid);
             helper.WriteElementBase64("X", new byte[] { 1, 2, 3 }, 0, 3);
             helper.WriteElementEnum("E", DayOfWeek.Friday);
@@ -85,10 +93,26 @@ namespace SyteVia.API.Common.Tests
             helper.WriteElementString("S", "a\u0001b\uFFFEc\td");
             helper.WriteEndElement();
             helper.Flush();
+            CultureInfo.CurrentCulture = culture;
 
-            Assert.Equal("<R xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\">"
-                + "<N xsi:nil=\"true\" /><V>12</V><I>5</I><J xsi:nil=\"true\" /><G>6f9619ff-8b86-d011-b42d-00c04fc964ff</G>"
+            Assert.Equal("<R xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" a=\"\">"
+                + "<N xsi:nil=\"true\" /><V>12</V><I>5</I><J xsi:nil=\"true\" /><D>1.5</D><T>2010-09-01T10:20:30</T><B>true</B><G>6f9619ff-8b86-d011-b42d-00c04fc964ff</G>"
                 + "<X>AQID</X><E>Friday</E><F xsi:nil=\"true\" /><C><![CDATA[a<b]]></C><S>abc\td</S></R>", xml.ToString());
+
+            StringBuilder objectXml = new StringBuilder();
+            XmlWriterHelper objectWriter = new XmlWriterHelper(XmlWriter.Create(objectXml, new XmlWriterSettings { OmitXmlDeclaration = true }));
+            objectWriter.WriteStartElement("R");
+            objectWriter.WriteObject("Spare", new Part { Name = "bolt" });
+            objectWriter.WriteEndElement();
+            objectWriter.Flush();
+            XmlReader objectReader = XmlReader.Create(new StringReader(objectXml.ToString()));
+            objectReader.MoveToContent();
+            XmlReaderHelper objectHelper = new XmlReaderHelper(objectReader);
+            objectHelper.ReadStartElement("R");
+
+            Assert.StartsWith("<R><Spare ", objectXml.ToString());
+            Assert.Equal("bolt", objectHelper.ReadElementAsObject<Part>("Spare").Name);
+            Assert.Equal(XmlNodeType.EndElement, objectReader.NodeType);
         }
 
         [Fact]
@@ -99,7 +123,7 @@ namespace SyteVia.API.Common.Tests
                 + "<S>text</S><I>42</I><B>true</B><G>6f9619ff-8b86-d011-b42d-00c04fc964ff</G><D>2010-09-01T10:20:30</D>"
                 + "<M>12.5</M><F>2.25</F><L>9000000000</L><X>AQID</X><E>Friday</E><O>5</O><Last>end</Last>"
                 + "<NI xsi:nil=\"true\"/><NB xsi:nil=\"true\"/><NG xsi:nil=\"true\"/><ND xsi:nil=\"true\"/><NE xsi:nil=\"true\"/><NS xsi:nil=\"true\"/><NX xsi:nil=\"true\"/>"
-                + "<VI>7</VI></R>"));
+                + "<A><B>x</B><C/></A><Z/><VI>7</VI></R>"));
             reader.MoveToContent();
             XmlReaderHelper helper = new XmlReaderHelper(reader);
 
@@ -123,9 +147,15 @@ namespace SyteVia.API.Common.Tests
             Assert.Null(helper.ReadElementAsNullableEnum<DayOfWeek>("NE"));
             Assert.Null(helper.ReadElementAsString("NS"));
             Assert.Null(helper.ReadElementAsBinary("NX"));
+            helper.ReadToEndElement();
+            helper.ReadToEndElement();
             Assert.Equal(7, helper.ReadElementAsNullableInt("VI"));
             helper.ReadEndElement();
             Assert.True(reader.EOF);
+
+            XmlReader other = XmlReader.Create(new StringReader("<Part><Name>bolt</Name></Part>"));
+            other.MoveToContent();
+            Assert.Throws<XmlException>(() => new XmlReaderHelper(other).ReadElementAsObject<Part>("Spare"));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using Xunit;
 
 namespace SyteVia.API.Common.Tests
@@ -41,6 +42,10 @@ namespace SyteVia.API.Common.Tests
             Assert.NotSame(cloneable, deepClone["cloneable"]);
             Assert.Equal("a", ((Item)deepClone["cloneable"]).Name);
             Assert.Same(plain, deepClone["plain"]);
+
+            Shelf caseless = new Shelf(StringComparer.OrdinalIgnoreCase) { { "plain", plain } };
+            Assert.Same(plain, ((Shelf)caseless.Clone())["PLAIN"]);
+            Assert.Same(plain, ((Shelf)caseless.DeepClone())["PLAIN"]);
         }
     }
 }

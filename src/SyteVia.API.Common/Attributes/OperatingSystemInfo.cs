@@ -356,7 +356,7 @@ namespace SyteVia.API.Common
                 String.Compare(osInfo.Value.OperatingSystemEnum.ToString(), s, true) == 0
                 )
               {
-                dictionary.Add(osInfo.Key, osInfo.Value);
+                dictionary[osInfo.Key] = osInfo.Value;
                 break;
               }
             }

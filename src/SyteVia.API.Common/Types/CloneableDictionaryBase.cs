@@ -2,6 +2,7 @@ using SyteVia.API.Common.Interfaces;
 using SyteVia.API.Common.Serialization;
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 
 namespace SyteVia.API.Common.Types
@@ -136,7 +137,7 @@ namespace SyteVia.API.Common.Types
         {
 
             CloneableDictionaryBase<T, U> clone =
-                                ( CloneableDictionaryBase<T, U> )Activator.CreateInstance( GetType(), true );
+                                ( CloneableDictionaryBase<T, U> )CreateInstanceWithComparer();
 
             clone.CopyFrom( this );
 
@@ -148,11 +149,25 @@ namespace SyteVia.API.Common.Types
         {
 
             CloneableDictionaryBase<T, U> clone =
-                                ( CloneableDictionaryBase<T, U> )Activator.CreateInstance( GetType(), true );
+                                ( CloneableDictionaryBase<T, U> )CreateInstanceWithComparer();
 
             clone.DeepCopyFrom( this );
 
             return clone;
+        }
+
+
+        /// <summary>
+        /// Creates an empty instance of this type that uses the same key comparer, through its
+        /// comparer constructor where it has one, else through its parameterless constructor.
+        /// </summary>
+        private object CreateInstanceWithComparer()
+        {
+
+            ConstructorInfo comparerConstructor = GetType().GetConstructor( BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic,
+                                null, new Type[] { typeof( IEqualityComparer<T> ) }, null );
+
+            return comparerConstructor != null ? comparerConstructor.Invoke( new object[] { Comparer } ) : Activator.CreateInstance( GetType(), true );
         }
 
 

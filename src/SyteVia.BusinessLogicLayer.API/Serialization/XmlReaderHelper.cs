@@ -131,9 +131,10 @@ namespace SyteVia.API.Common.Serialization
                 return default(T);
 
             XmlSerializer serializer = null;
+            bool readStartElement = LocalName != name;
             try
             {
-                if (LocalName != name)
+                if (readStartElement)
                 {
                     ReadStartElement(name);
                     if (XmlReader.NodeType == XmlNodeType.Element)
@@ -142,15 +143,13 @@ namespace SyteVia.API.Common.Serialization
                     }
                 }
             }
-            catch
-            {
-            }
             finally
             {
-                serializer = XmlSerializerCache.Create(typeof(T));
+                serializer = readStartElement ? XmlSerializerCache.Create(typeof(T)) : XmlSerializerCache.Create(typeof(T), new XmlRootAttribute(name) { Namespace = XmlReader.NamespaceURI });
                 result = (T)serializer.Deserialize(XmlReader);
             }
-            ReadEndElement();
+            if (readStartElement)
+                ReadEndElement();
             return result;
         }
 
@@ -223,13 +222,19 @@ namespace SyteVia.API.Common.Serialization
         {
             SkipWhitespace();
             string elementName = string.Empty;
+            int depth = Depth;
             if(XmlReader.NodeType == XmlNodeType.Element)
             {
                 elementName = Name;
             }
+            if(XmlReader.IsEmptyElement)
+            {
+                ReadNextNode();
+                return;
+            }
             bool atStartNode = true;
 
-            while(XmlReader.NodeType != XmlNodeType.EndElement && !XmlReader.EOF)
+            while((XmlReader.NodeType != XmlNodeType.EndElement || XmlReader.Depth > depth) && !XmlReader.EOF)
             {
                 if(!atStartNode && !string.IsNullOrEmpty(elementName) && string.Compare(Name, elementName, true) == 0)
                 {
@@ -340,6 +345,8 @@ namespace SyteVia.API.Common.Serialization
         public T ReadElementAsEnum<T>(string name) where T : struct
         {
             string s = ReadElementAsString(name);
+            if (string.IsNullOrEmpty(s))
+                return default(T);
             return (T)Enum.Parse(typeof(T), s);
         }
 

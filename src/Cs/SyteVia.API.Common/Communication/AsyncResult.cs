@@ -40,6 +40,11 @@ namespace SyteVia.API.Common.Communication
             if (!asyncResult.IsCompleted)
             {
                 asyncResult.AsyncWaitHandle.WaitOne();
+                lock (asyncResult.m_SyncLock)
+                {
+                    asyncResult.m_AsyncWaitHandle.Close();
+                    asyncResult.m_AsyncWaitHandle = null;
+                }
             }
 
             if (asyncResult.m_Exception != null)

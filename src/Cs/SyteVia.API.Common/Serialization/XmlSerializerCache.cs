@@ -46,7 +46,7 @@ namespace SyteVia.API.Common.Serialization
 
                 if (rootAttribute != null)
                 {
-                    key += String.Format(CultureInfo.InvariantCulture, ":{0}", rootAttribute.ElementName);
+                    key += String.Format(CultureInfo.InvariantCulture, ":{0}:{1}", rootAttribute.ElementName, rootAttribute.Namespace);
                 }
 
                 if (!SerializerCache.ContainsKey(key))

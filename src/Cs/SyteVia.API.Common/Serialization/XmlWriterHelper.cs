@@ -65,7 +65,14 @@ namespace SyteVia.API.Common.Serialization
         {
             if (value.HasValue)
             {
-                XmlWriter.WriteElementString(name, value.ToString());
+                if (value.Value is bool or double or float or decimal or DateTime or DateTimeOffset)
+                {
+                    WriteElement(name, value.Value);
+                }
+                else
+                {
+                    XmlWriter.WriteElementString(name, value.ToString());
+                }
             }
             else
             {
@@ -116,7 +123,8 @@ namespace SyteVia.API.Common.Serialization
             }
             else
             {
-                XmlSerializer serializer = XmlSerializerCache.Create(value.GetType());
+                XmlRootAttribute typeRootAttribute = (XmlRootAttribute)Attribute.GetCustomAttribute(value.GetType(), typeof(XmlRootAttribute), false);
+                XmlSerializer serializer = XmlSerializerCache.Create(value.GetType(), new XmlRootAttribute(name) { Namespace = typeRootAttribute?.Namespace });
 
                 serializer.Serialize(XmlWriter, value);
             }
@@ -179,7 +187,7 @@ namespace SyteVia.API.Common.Serialization
 
         public override void WriteString(string value)
         {
-            string targetValue = EncodeSpecialCharacters(value);
+            string targetValue = value == null ? null : EncodeSpecialCharacters(value);
             XmlWriter.WriteString(targetValue);
         }
 

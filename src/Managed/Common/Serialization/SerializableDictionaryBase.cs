@@ -180,10 +180,12 @@ namespace SyteVia.API.Common.Serialization
 		public static XmlSchema GetSchemaInternal(string typeName)
 		{
 			XmlSerializer sRead = new XmlSerializer(typeof(XmlSchema));
-			XmlTextReader schemaReader = new XmlTextReader(GetSchemaUrl(typeName));
-			schemaReader.DtdProcessing = DtdProcessing.Prohibit;
-			XmlSchema schema = (XmlSchema)sRead.Deserialize(schemaReader);
-			return schema;
+			using (XmlTextReader schemaReader = new XmlTextReader(GetSchemaUrl(typeName)))
+			{
+				schemaReader.DtdProcessing = DtdProcessing.Prohibit;
+				XmlSchema schema = (XmlSchema)sRead.Deserialize(schemaReader);
+				return schema;
+			}
 		}
 		
 		public static string GetSchemaUrl(Type type)

@@ -17,7 +17,7 @@ namespace SyteVia.API.Common
         Win98 = 0x00000002,
         [OperatingSystemInfo(4, "ME", "Windows Me", "Me", PlatformID.Win32Windows, 4, 90, true, WindowsProductTypes.Unknown, false, false, false)]
         WinMe = 0x00000004,
-        [OperatingSystemInfo(8, "NT351", "Windows NT 3.51", "NT 3.51", PlatformID.Win32Windows, 3, -1, false, WindowsProductTypes.Unknown, false, false, false)]
+        [OperatingSystemInfo(8, "NT351", "Windows NT 3.51", "NT 3.51", PlatformID.Win32NT, 3, -1, false, WindowsProductTypes.Unknown, false, false, false)]
         WinNT35 = 0x00000008,
         [OperatingSystemInfo(16, "NT40", "Windows NT 4.0", "NT 4.0", PlatformID.Win32NT, 4, -1, false, WindowsProductTypes.Unknown, false, false, false)]
         WinNT40 = 0x00000010,
