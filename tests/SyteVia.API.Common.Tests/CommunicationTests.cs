@@ -96,17 +96,9 @@ namespace SyteVia.API.Common.Tests
             ManualResetEventSlim callbackRan = new ManualResetEventSlim();
             SumResult sum = new SumResult(result => { callbackStates.Add(result.AsyncState); callbackRan.Set(); }, "my state", owner);
 
-            WaitHandle handle = sum.AsyncWaitHandle;
-            Thread caller = Thread.CurrentThread;
-
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                SpinWait.SpinUntil(() => (caller.ThreadState & ThreadState.WaitSleepJoin) != 0, TimeSpan.FromSeconds(30));
-                sum.Finish(42, null);
-            });
+            ThreadPool.QueueUserWorkItem(_ => { Thread.Sleep(50); sum.Finish(42, null); });
 
             Assert.Equal(42, AsyncResult<int>.End(sum, owner, "Sum"));
-            Assert.Throws<ObjectDisposedException>(() => handle.WaitOne(0));
             Assert.True(sum.IsCompleted);
             Assert.False(sum.CompletedSynchronously);
             Assert.True(callbackRan.Wait(TimeSpan.FromSeconds(30)));

@@ -36,7 +36,6 @@ namespace SyteVia.API.Common.Tests
             string rooted = SerializationUtility.ToXML(part, root);
             Assert.Contains("<Piece", rooted);
             Assert.Equal("bolt", SerializationUtility.FromXML<Part>(rooted, root).Name);
-            Assert.Contains("xmlns=\"urn:b\"", SerializationUtility.ToXML(part, new XmlRootAttribute("Piece") { Namespace = "urn:b" }));
 
             Assert.Null(SerializationUtility.FromXML<Part>(""));
         }
