@@ -107,7 +107,7 @@ namespace SyteVia.API.Common
     /// </returns>
     public static bool IsNullOrEmpty(OperatingSystemInfo osInfo)
     {
-      if ((object)osInfo == null)
+      if (osInfo == null)
         return true;
       else if ((object)osInfo == DBNull.Value)
         return true;
@@ -172,7 +172,7 @@ namespace SyteVia.API.Common
     /// </returns>
     public static bool IsAllOperatingSystems(OperatingSystemInfo osInfo)
     {
-      if ((object)osInfo == null)
+      if (osInfo == null)
         return false;
       else if ((object)osInfo == DBNull.Value)
         return false;

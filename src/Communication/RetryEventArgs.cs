@@ -197,7 +197,7 @@ namespace SyteVia.API.Common.Communication
         /// <param name="arguments">The argument list of the function call used prior to retrying.</param>
         /// <param name="ex">The exception handled within an application.</param>
         public RetryEventArgs(Delegate retryFunction, bool isRetryFunctionAsync, ArrayList arguments, Exception ex)
-            : this(retryFunction, isRetryFunctionAsync, arguments, ex, (object)null)
+            : this(retryFunction, isRetryFunctionAsync, arguments, ex, null)
         { }
 
         /// <summary>

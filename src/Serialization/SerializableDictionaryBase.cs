@@ -147,14 +147,14 @@ namespace SyteVia.API.Common.Serialization
 			StreamReader streamReader
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			return SerializationUtility.FromXML<DictionaryType>((TextReader)streamReader);
+			return SerializationUtility.FromXML<DictionaryType>(streamReader);
 		}
 		public static DictionaryType FromXML<DictionaryType>(
 			StreamReader streamReader,
 			XmlRootAttribute rootAttribute
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			return SerializationUtility.FromXML<DictionaryType>((TextReader)streamReader, rootAttribute);
+			return SerializationUtility.FromXML<DictionaryType>(streamReader, rootAttribute);
 		}
 		#endregion
 		#region GetSchema

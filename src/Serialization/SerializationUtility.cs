@@ -313,7 +313,7 @@ namespace SyteVia.API.Common.Serialization
         /// <returns>An instance of Type T generated from the serialized XML</returns>
         public static T FromXML<T>(string xml)
         {
-            return FromXML<T>(xml, (XmlRootAttribute)null);
+            return FromXML<T>(xml, null);
         }
 
         /// <summary>
