@@ -384,10 +384,7 @@ namespace SyteVia.API.Common
             if (osInfo.Value != null && osInfo.Value.IsSupported && osInfo.Key != OperatingSystems.AllOperatingSystems && osInfo.Key != OperatingSystems.Unknown)
             {
               long osFlag = (long)osInfo.Key;
-              long? systemFlag = osBitFlag;
-              long? flag = osFlag & systemFlag.GetValueOrDefault();
-              bool flag2 = flag != 0;
-              if (flag2)
+              if ((osFlag & osBitFlag.Value) != 0)
                 dictionary.Add(osInfo.Key, osInfo.Value);
             }
           }
@@ -971,7 +968,7 @@ namespace SyteVia.API.Common
       _displayName = friendlyName.Replace(".", "").Replace("-", " ");
       _shortName = shortName;
       _minorVersion = minorVersion;
-      _operatingSystem = new OperatingSystem(platform, new Version(majorVersion, (minorVersion == null ? 0 : minorVersion.GetValueOrDefault())));
+      _operatingSystem = new OperatingSystem(platform, new Version(majorVersion, minorVersion.GetValueOrDefault()));
       _productType = productType;
       _is64Bit = is64Bit;
       _isSupported = isSupported;
@@ -1132,17 +1129,14 @@ namespace SyteVia.API.Common
     {
       get
       {
-        string str = "{0}-{1}-{2}";
-        object obj = this.Platform;
-        string text = this.Version.ToString();
-        int num;
+        int intPtrSize;
         if (!this.Is64Bit)
         {
-          num = 4;
+          intPtrSize = 4;
         }
         else
-          num = 8;
-        return string.Format(str, obj, text, num);
+          intPtrSize = 8;
+        return string.Format("{0}-{1}-{2}", this.Platform, this.Version, intPtrSize);
       }
     }
 
