@@ -75,7 +75,7 @@ namespace SyteVia.API.Common
         /// <returns>Returns the System.Boolean value of the input value, or default value if the value is null.</returns>
         public static bool Bool(object value)
         {
-            return Bool(value, false);
+            return Bool(value, DefaultBool);
         }
 
         /// <summary>Safely converts the specified value to a System.Boolean.</summary>
@@ -260,7 +260,7 @@ namespace SyteVia.API.Common
         /// <returns>Return TimeSpan value. If the value is null or cannot convert to TimeSpan, return TimeSpan.MinValue.</returns>
         public static TimeSpan? NullableTimeSpan(object value)
         {
-            return NullableTimeSpan(value, new TimeSpan?());
+            return NullableTimeSpan(value, null);
         }
 
         /// <summary>Nullable Safely convert a value to TimeSpan.</summary>
