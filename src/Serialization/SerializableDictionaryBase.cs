@@ -51,9 +51,7 @@ namespace SyteVia.API.Common.Serialization
 			Stream stream
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			{
-				SerializationUtility.ToXML(value, stream);
-			}
+			SerializationUtility.ToXML(value, stream);
 		}
 		public static void ToXML<DictionaryType>(
 			DictionaryType value,
@@ -61,9 +59,7 @@ namespace SyteVia.API.Common.Serialization
 			Encoding encoding
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			{
-				SerializationUtility.ToXML(value, stream, encoding);
-			}
+			SerializationUtility.ToXML(value, stream, encoding);
 		}
 		public static void ToXML<DictionaryType>(
 			DictionaryType value,
@@ -71,9 +67,7 @@ namespace SyteVia.API.Common.Serialization
 			XmlRootAttribute rootAttribute
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			{
-				SerializationUtility.ToXML(value, stream, rootAttribute);
-			}
+			SerializationUtility.ToXML(value, stream, rootAttribute);
 		}
 		public static void ToXML<DictionaryType>(
 			DictionaryType value,
@@ -82,18 +76,14 @@ namespace SyteVia.API.Common.Serialization
 			XmlRootAttribute rootAttribute
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			{
-				SerializationUtility.ToXML(value, stream, encoding, rootAttribute);
-			}
+			SerializationUtility.ToXML(value, stream, encoding, rootAttribute);
 		}
 		public static void ToXML<DictionaryType>(
 			DictionaryType value,
 			XmlWriter writer
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			{
-				SerializationUtility.ToXML(value, writer);
-			}
+			SerializationUtility.ToXML(value, writer);
 		}
 		public static void ToXML<DictionaryType>(
 			DictionaryType value,
@@ -101,19 +91,14 @@ namespace SyteVia.API.Common.Serialization
 			XmlRootAttribute rootAttribute
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			
-			{
-				SerializationUtility.ToXML(value, writer, rootAttribute);
-			}
+			SerializationUtility.ToXML(value, writer, rootAttribute);
 		}
 		public static void ToXML<DictionaryType>(
 			DictionaryType value,
 			TextWriter writer
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			{
-				SerializationUtility.ToXML(value, writer);
-			}
+			SerializationUtility.ToXML(value, writer);
 		}
 		public static void ToXML<DictionaryType>(
 			DictionaryType value,
@@ -121,9 +106,7 @@ namespace SyteVia.API.Common.Serialization
 			XmlRootAttribute rootAttribute
 			) where DictionaryType : SerializableDictionaryBase<T, U>
 		{
-			{
-				SerializationUtility.ToXML(value, writer, rootAttribute);
-			}
+			SerializationUtility.ToXML(value, writer, rootAttribute);
 		}
 		#endregion
 		#region FromXML functions
@@ -228,54 +211,35 @@ namespace SyteVia.API.Common.Serialization
 		}
 		public virtual void ToXML(Stream stream)
 		{
-			{
-				SerializationUtility.ToXML(this, stream);
-			}
+			SerializationUtility.ToXML(this, stream);
 		}
 		public virtual void ToXML(Stream stream, Encoding encoding)
 		{
-			{
-				SerializationUtility.ToXML(this, stream, encoding);
-			}
+			SerializationUtility.ToXML(this, stream, encoding);
 		}
 		public virtual void ToXML(Stream stream, XmlRootAttribute rootAttribute)
 		{
-			{
-				SerializationUtility.ToXML(this, stream, rootAttribute);
-			}
+			SerializationUtility.ToXML(this, stream, rootAttribute);
 		}
 		public virtual void ToXML(Stream stream, Encoding encoding, XmlRootAttribute rootAttribute)
 		{
-			{
-				SerializationUtility.ToXML(this, stream, encoding, rootAttribute);
-			}
+			SerializationUtility.ToXML(this, stream, encoding, rootAttribute);
 		}
 		public virtual void ToXML(XmlWriter writer)
 		{
-			{
-				SerializationUtility.ToXML(this, writer);
-			}
+			SerializationUtility.ToXML(this, writer);
 		}
 		public virtual void ToXML(XmlWriter writer, XmlRootAttribute rootAttribute)
 		{
-			
-			{
-				SerializationUtility.ToXML(this, writer, rootAttribute);
-			}
+			SerializationUtility.ToXML(this, writer, rootAttribute);
 		}
 		public virtual void ToXML(TextWriter writer)
 		{
-			
-			{
-				SerializationUtility.ToXML(this, writer);
-			}
+			SerializationUtility.ToXML(this, writer);
 		}
 		public virtual void ToXML(TextWriter writer, XmlRootAttribute rootAttribute)
 		{
-			
-			{
-				SerializationUtility.ToXML(this, writer, rootAttribute);
-			}
+			SerializationUtility.ToXML(this, writer, rootAttribute);
 		}
 		#endregion
 		#region IXmlSerializable Methods
